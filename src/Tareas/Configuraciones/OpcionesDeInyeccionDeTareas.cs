@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
+using Refit;
 using Dalrazo.Inyecciones.Configuraciones;
 using Dalrazo.Tareas.Servicios;
 
@@ -59,6 +60,8 @@ namespace Dalrazo.Tareas.Configuraciones
                 // The hosted service resolves the same singleton. A separate registration of T
                 // would create a second instance whose token never reaches EjecutaTarea.
                 p_servicios.AddHostedService(p => p.GetRequiredService<IServicioDeTareas>());
+                p_servicios.AddScoped<ServicioDeRutaDeApiTareas>();
+                p_servicios.AddScoped(p => RestService.For<IApiTareas>(p.GetRequiredService<ServicioDeRutaDeApiTareas>().DameUrl()));
             }
         }
 

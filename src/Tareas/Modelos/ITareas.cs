@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Options;
-using Dalrazo.Tareas.ModelosWeb;
 using System;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;

@@ -11,7 +11,7 @@ namespace Dalrazo.Tareas.Modelos
     {
         public TareaBase(){}
         
-        public TareaBase(string p_descripcion, D p_datos, EstadoDeTarea p_estado, DateTime? p_fechaInicio, DateTime? p_fechaFin, R? p_resultado, ErrorDeTarea? p_error)
+        public TareaBase(string p_descripcion, D p_datos, EstadoDeTarea p_estado, DateTime? p_fechaInicio = null, DateTime? p_fechaFin = null, R? p_resultado = default, ErrorDeTarea? p_error = null)
         {
             Descripcion = p_descripcion;
             Datos = p_datos;

@@ -48,7 +48,7 @@ namespace Dalrazo.Tareas.Servicios
                 // leaves it null and this dereference throws.
                 if (observer.Result!.IsSuccessStatusCode) return observer.Result!.Content!;
                 throw new ExcepcionApi(observer.Result!.RequestMessage, HttpMethod.Get,
-                    observer.Result!.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result!.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -80,7 +80,7 @@ namespace Dalrazo.Tareas.Servicios
                 if (observer.Error != null) throw observer.Error;
                 if (observer.Result!.IsSuccessStatusCode) return observer.Result!.Content!;
                 throw new ExcepcionApi(observer.Result!.RequestMessage, HttpMethod.Post,
-                    observer.Result!.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result!.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -110,7 +110,7 @@ namespace Dalrazo.Tareas.Servicios
                 if (observer.Error != null) throw observer.Error;
                 if (observer.Result!.IsSuccessStatusCode) return;
                 throw new ExcepcionApi(observer.Result!.RequestMessage, HttpMethod.Put,
-                    observer.Result!.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result!.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -150,7 +150,7 @@ namespace Dalrazo.Tareas.Servicios
                 if (observer.Error != null) throw observer.Error;
                 if (observer.Result!.IsSuccessStatusCode) return observer.Result!.Content!;
                 throw new ExcepcionApi(observer.Result!.RequestMessage, HttpMethod.Get,
-                    observer.Result!.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result!.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -171,7 +171,7 @@ namespace Dalrazo.Tareas.Servicios
                 if (observer.Error != null) throw observer.Error;
                 if (observer.Result!.IsSuccessStatusCode) return observer.Result!.Content!;
                 throw new ExcepcionApi(observer.Result?.RequestMessage, HttpMethod.Get,
-                    observer.Result?.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result?.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -202,7 +202,7 @@ namespace Dalrazo.Tareas.Servicios
                 if (observer.Error != null) throw observer.Error;
                 if (observer.Result!.IsSuccessStatusCode) return;
                 throw new ExcepcionApi(observer.Result!.RequestMessage, HttpMethod.Delete,
-                    observer.Result!.Error?.Content, observer.Result!.StatusCode,
+                    (observer.Result!.Error as ApiException)?.Content, observer.Result!.StatusCode,
                     observer.Result!.ReasonPhrase, observer.Result!.Headers, observer.Result!.Settings);
             }
         }
@@ -213,7 +213,8 @@ namespace Dalrazo.Tareas.Servicios
         /// </summary>
         private class Observer<T> : IObserver<T>
         {
-            public bool Done { get; private set; }
+            private volatile bool done;
+            public bool Done { get => done; private set => done = value; }
             public T? Result { get; private set; }
             public Exception? Error { get; private set; }
 

@@ -1,10 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Options;
-using Dalrazo.Tareas.Constantes;
 using Dalrazo.Tareas.Modelos;
 using Dalrazo.Tareas.Servicios;
-using Dalrazo.Tareas.Utilidades;
 using System;
 using System.Threading;
 using System.Threading.Channels;

@@ -66,7 +66,9 @@ namespace Dalrazo.Tareas.Servicios
             
             // The job is not awaited. The caller gets the same Tarea instance that Funcion later
             // updates, so its state changes in place.
-            Task.Run(() => Funcion(v_tarea, p_delegado, p_guardado, contextAccesor.HttpContext!.User, tokenDeCancelacion));
+            // The user is read now: once the request ends, the accessor gives null.
+            var v_usuario = contextAccesor.HttpContext!.User;
+            Task.Run(() => Funcion(v_tarea, p_delegado, p_guardado, v_usuario, tokenDeCancelacion));
             return v_tarea;
         }
 
