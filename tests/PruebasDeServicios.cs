@@ -58,7 +58,11 @@ namespace Dalrazo.Pruebas
         public async Task EncoladasLimitadasDescartaLaTareaQueNoCabeEnLaCola()
         {
             using IHost v_host = Entorno.CreaHost<ServicioDeTareasEncoladasLimitadas>(Entorno.Url, p_servicios: s =>
-                s.Configure<OpcionesDeTareasEncoladasLimitadas>(o => o.Capacidad = 1));
+                s.Configure<OpcionesDeTareasEncoladasLimitadas>(o =>
+                {
+                    o.Capacidad = 1;
+                    o.Modo = OpcionesDeTareasEncoladasLimitadas.ModoLimitado.Espera;
+                }));
             TaskCompletionSource v_iniciada = new(TaskCreationOptions.RunContinuationsAsynchronously);
             TaskCompletionSource v_suelta = new(TaskCreationOptions.RunContinuationsAsynchronously);
             Delegate v_espera = async ValueTask<int> (CancellationToken p_token) =>
