@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Security.Claims;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
@@ -133,6 +134,21 @@ namespace Dalrazo.Pruebas
             await Entorno.EsperaAlmacen<int>(v_permanente, t => t?.Estado == EstadoDeTarea.Finalizada);
             Assert.Equal(EstadoDeTarea.Finalizada, v_sinGuardado.Estado);
             Assert.Null(await Entorno.DameDelAlmacen<int>(v_sinGuardado.Cod));
+        }
+
+        [Fact]
+        public async Task LaPeticionConservaSuContextoHttpAlLanzarLaTareaYMientrasSeEjecuta()
+        {
+            using IHost v_host = Entorno.CreaHost<T>(Entorno.Url);
+            IHttpContextAccessor v_accesor = v_host.Services.GetRequiredService<IHttpContextAccessor>();
+            DefaultHttpContext v_peticion = new() {User = new ClaimsPrincipal(new ClaimsIdentity("prueba"))};
+            v_accesor.HttpContext = v_peticion;
+            long v_cod = v_host.Services.GetRequiredService<IServicioDeTareas>()
+                .EjecutaTarea<int, int>("tarea de prueba", 0, correcta, IServicioDeTareas.Guardado.GuardadoPermananente).Cod;
+            Assert.Same(v_peticion, v_accesor.HttpContext);
+
+            await Entorno.EsperaAlmacen<int>(v_cod, t => t?.Estado == EstadoDeTarea.Finalizada);
+            Assert.Same(v_peticion, v_accesor.HttpContext);
         }
 
         [Fact]

@@ -51,9 +51,11 @@ namespace Dalrazo.Tareas.Servicios
             using var scope = proveedorDeServicios.CreateScope();
             var v_proveedorDeServicios = scope.ServiceProvider;
             var v_contextAccesor = v_proveedorDeServicios.GetRequiredService<IHttpContextAccessor>();
-            // IApiTareas resolved from this scope acts as the caller's user. This requires an
-            // active request, because a null HttpContext throws on .User.
-            v_contextAccesor.HttpContext = new DefaultHttpContext {User = contextAccesor.HttpContext!.User};
+            // IApiTareas resolved from this scope acts as the caller's user. During a request the
+            // accessor already holds it and is left as it is, since setting it would clear the
+            // request's own HttpContext. This requires an active request, because a null
+            // HttpContext throws on .User.
+            v_contextAccesor.HttpContext ??= new DefaultHttpContext {User = contextAccesor.HttpContext!.User};
             var v_apiTareas = v_proveedorDeServicios.GetRequiredService<IApiTareas>();
             
             // The record starts as Pendiente with no start, end, result or error. The service
@@ -68,7 +70,10 @@ namespace Dalrazo.Tareas.Servicios
             // updates, so its state changes in place.
             // The user is read now: once the request ends, the accessor gives null.
             var v_usuario = contextAccesor.HttpContext!.User;
-            Task.Run(() => Funcion(v_tarea, p_delegado, p_guardado, v_usuario, tokenDeCancelacion));
+            // The job does not take the request's execution context, so setting the accessor in
+            // Funcion does not clear the request's HttpContext.
+            using (ExecutionContext.SuppressFlow())
+                Task.Run(() => Funcion(v_tarea, p_delegado, p_guardado, v_usuario, tokenDeCancelacion));
             return v_tarea;
         }
 

@@ -76,8 +76,9 @@ namespace Dalrazo.Tareas.Servicios
             IServiceProvider v_proveedorDeServicios = v_scope.ServiceProvider;
             IHttpContextAccessor v_contextAccessor = v_proveedorDeServicios.GetRequiredService<IHttpContextAccessor>();
             // The scoped IApiTareas presumably reads the user from this accessor; the call throws
-            // if there is no current HTTP context.
-            v_contextAccessor.HttpContext = new DefaultHttpContext {User = contextAccesor.HttpContext!.User};
+            // if there is no current HTTP context. During a request the accessor already holds the
+            // user and is left as it is, since setting it would clear the request's HttpContext.
+            v_contextAccessor.HttpContext ??= new DefaultHttpContext {User = contextAccesor.HttpContext!.User};
             IApiTareas v_apiTareas = v_proveedorDeServicios.GetRequiredService<IApiTareas>();
             
             //Creamos y guardamos la tarea en BdTareas
