@@ -150,8 +150,8 @@ namespace Dalrazo.Tareas.Servicios
                     var v_parametros = p_delegado.Method.GetParameters()
                         .Select(p =>
                         {
-                            if (p.ParameterType.IsAssignableTo(typeof(CancellationToken))) return (object?)p_token;
-                            if (p.ParameterType.IsAssignableTo(typeof(long))) return (object?)p_tarea.Cod;
+                            if (p.ParameterType.IsAssignableTo(typeof(CancellationToken))) return p_token;
+                            if (p.ParameterType.IsAssignableTo(typeof(long))) return p_tarea.Cod;
                             return v_proveedorDeServicios.GetService(p.ParameterType);
                         }).ToArray();
                     var v_delegado = p_delegado.DynamicInvoke(v_parametros);
