@@ -214,8 +214,8 @@ namespace Dalrazo.Tareas.Servicios
                     Trace.WriteLine($"Tarea '{p_tarea.Descripcion}' fallida");
                     p_tarea.Estado = EstadoDeTarea.Fallida;
                     p_tarea.FechaFin = DateTime.UtcNow;
-                    // Code "00" marks failures that did not come from TareaFallidaException.
-                    p_tarea.Error = new ErrorDeTarea {Mensaje = v_ex.Message, Codigo = "00", Detalle = v_ex.StackTrace};
+                    // ErrorInesperado marks failures that did not come from TareaFallidaException.
+                    p_tarea.Error = new ErrorDeTarea {Mensaje = v_ex.Message, Codigo = TareaFallidaException.ErrorInesperado, Detalle = v_ex.StackTrace};
                     if (p_guardado != IServicioDeTareas.Guardado.SinGuardado)
                     {
                         v_apiTareas.ModificaTarea(p_tarea.Cod, p_tarea);
